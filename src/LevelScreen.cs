@@ -1,0 +1,271 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using GS;
+
+
+public class LevelScreen : MonoBehaviour
+{
+    [SerializeField]
+    private Text txtLevel;
+    [SerializeField]
+    private GameObject loading;
+    [SerializeField]
+    private int scene = 2;
+    public Image blue;
+    [SerializeField]
+    private GameObject[] wave;
+    public GameObject buttonUpgrade;
+    public GameObject lockUpgrade;
+    bool loadScene;
+    public static int numberStar;
+    public GameObject[] star;
+    public GameObject _FBFunctions;
+    public static LevelScreen instance;
+    public GameObject btnFacebook;
+    public GameObject highScores;
+    public AudioSource audio;
+    void Awake()
+    {
+        if (PlayerPrefs.HasKey("isLoginFB"))
+        {
+            highScores.SetActive(true);
+        }
+        else
+        {
+            highScores.SetActive(false);
+        }
+    }
+    void OnEnable()
+    {
+        instance = this;
+
+        updateGraphicsButtonFacebook();
+
+        txtLevel.text = "LEVEL " + GameSetting.Num_Levels;
+        audio.volume = SettingSoundMusic.volumSound;
+        blue.enabled = true;
+        if (PlayerPrefs.HasKey("TutorialUpgrade") || GameSetting.Num_Levels == 5)
+        {
+            lockUpgrade.SetActive(false);
+            buttonUpgrade.SetActive(true);
+        }
+        else
+        {
+            lockUpgrade.SetActive(false);
+            buttonUpgrade.SetActive(false);
+        }
+
+        LeanTween.moveLocalX(gameObject, 100, 0.3f).setEase(LeanTweenType.easeInQuad).setOnComplete(delegate ()
+        {
+            LeanTween.moveLocalX(gameObject, -40, 0.25f).setEase(LeanTweenType.easeInQuad).setOnComplete(delegate ()
+            {
+                LeanTween.moveLocalX(gameObject, 0, 0.2f).setEase(LeanTweenType.easeInQuad);
+                _FBFunctions.SetActive(true);
+                if (PlayerPrefs.HasKey("isLoginFB"))
+                {
+                    _FBFunctions.GetComponent<FBManager>().PostScore();
+                }
+            });
+        });
+        star[0].GetComponent<Image>().sprite = Resources.Load("Star/tran", typeof(Sprite)) as Sprite;
+        star[1].GetComponent<Image>().sprite = Resources.Load("Star/tran", typeof(Sprite)) as Sprite;
+        star[2].GetComponent<Image>().sprite = Resources.Load("Star/tran", typeof(Sprite)) as Sprite;
+
+        if (numberStar == 1)
+        {
+            StartCoroutine(star1());
+        }
+        else if (numberStar == 2)
+        {
+            StartCoroutine(star1());
+            StartCoroutine(star2());
+        }
+        else if (numberStar == 3)
+        {
+            StartCoroutine(star1());
+            StartCoroutine(star2());
+            StartCoroutine(star3());
+        }
+
+        if (GameSetting.Num_Levels < 31)
+        {
+            GameSetting.Round_Pan_Num = PlayerPrefsX.GetInt("Pan1", 1);
+            GameSetting.Dish_Bugger_Num = PlayerPrefsX.GetInt("Disk1", 1);
+            GameSetting.Square_Pan_Num = PlayerPrefsX.GetInt("Pan2", 1);
+            GameSetting.Dish_Hotdog_Num = PlayerPrefsX.GetInt("Disk2", 1);
+        }
+        else
+
+        {
+            GameSetting.Round_Pan_Num = PlayerPrefsX.GetInt("Pan1Up", 1);
+            GameSetting.Dish_Bugger_Num = PlayerPrefsX.GetInt("Disk1Up", 1);
+            GameSetting.Square_Pan_Num = PlayerPrefsX.GetInt("Pan2Up", 1);
+            GameSetting.Dish_Hotdog_Num = PlayerPrefsX.GetInt("Disk2Up", 1);
+        }
+
+        if (!PlayerPrefs.HasKey("TutorialUpgrade") && GameSetting.Num_Levels == 5)
+        {
+            TutorialUpgrade.isTutorial = true;
+            StartCoroutine(CircleTutorialUpgrade());
+        }
+        else
+        {
+            TutorialUpgrade.isTutorial = false;
+        }
+    }
+    IEnumerator CircleAnimation()
+    {
+        yield return new WaitForSeconds(0.8f);
+        TutorialMap.instance.SetStep(3);
+    }
+    IEnumerator CircleTutorialUpgrade()
+    {
+        yield return new WaitForSeconds(0.8f);
+        TutorialMap.instance.SetStep(4);
+    }
+    void Start()
+    {
+        if (!PlayerPrefs.HasKey("TutorialMap1"))
+            StartCoroutine(CircleAnimation());
+    }
+
+    public void Closed()
+    {
+        _FBFunctions.SetActive(false);
+        blue.enabled = false;
+        LeanTween.scale(gameObject, Vector3.zero, 0.3f).setUseEstimatedTime(true).setEase(LeanTweenType.easeInBack).setOnComplete(delegate ()
+        {
+            transform.localPosition = new Vector3(-1024, 0, 0);
+            transform.localScale = Vector3.one;
+            gameObject.SetActive(false);
+        });
+
+        SoundManager.instance.SoundButtonClosed();
+    }
+
+    public void LoginFBFunctions()
+    {
+        SoundManager.instance.SoundButtonClick();
+    }
+
+    /// <summary>
+    /// Skips the loading scene.
+    /// </summary>
+    public void afterLoading()
+    {
+        SceneManager.LoadScene(2);
+        SoundManager.instance.SoundButtonClick();
+    }
+    /// <summary>
+    /// Current scene -> next scene added delay.
+    /// </summary>
+    IEnumerator LoadNewScene(int time, int idScene)
+    {
+        yield return new WaitForSeconds(time);
+        AsyncOperation async = SceneManager.LoadSceneAsync(idScene);
+        while (!async.isDone)
+        {
+            yield return null;
+        }
+    }
+
+    public void loadingDay(Transform transform, int timeAnimation, int nextScene)
+    {
+        StartCoroutine(LoadNewScene(timeAnimation, nextScene));
+        GameObject loading = Instantiate(Resources.Load("Loading") as GameObject);
+        loading.transform.SetParent(transform);
+        loading.transform.localPosition = Vector3.zero;
+        loading.transform.localScale = Vector3.one;
+        loading.transform.FindChild("Animlogo").GetComponent<LoadingAnimation>().Animation();
+    }
+    /// <summary>
+    /// Starts the level: loads the first or the second map scene after the loading animation.
+    /// </summary>
+    public void Play()
+    {
+        SoundManager.instance.Sound_ButtonPlay();
+
+        if (TutorialUpgrade.isTutorial)
+        {
+            return;
+        }
+
+        if (!PlayerPrefs.HasKey("TutorialMap1"))
+            PlayerPrefs.SetInt("TutorialMap1", 1);
+
+        if (GameSetting.Num_Levels < 31)
+        {
+            // + Scene map1
+            loadingDay(transform.root, 3, 3);
+        }
+        else
+        {
+            // + Scene map2  
+            loadingDay(transform.root, 3, 6);
+        }
+        if (wave[0])
+        {
+            wave[0].SetActive(false);
+        }
+        if (wave[1])
+        {
+            wave[1].SetActive(false);
+        }
+        if (wave[2])
+        {
+            wave[2].SetActive(false);
+        }
+    }
+
+    IEnumerator star1()
+    {
+        yield return new WaitForSeconds(0.5f);
+        star[0].GetComponent<Image>().sprite = Resources.Load("Star/star-level", typeof(Sprite)) as Sprite;
+        LeanTween.scale(star[0], new Vector3(1.5f, 1.5f, 1), 0.2f).setOnComplete(delegate ()
+        {
+            LeanTween.scale(star[0], Vector3.one, 0.15f);
+        });
+
+    }
+    IEnumerator star2()
+    {
+        yield return new WaitForSeconds(0.85f);
+        star[1].GetComponent<Image>().sprite = Resources.Load("Star/star-level", typeof(Sprite)) as Sprite;
+        LeanTween.scale(star[1], new Vector3(1.5f, 1.5f, 1), 0.2f).setOnComplete(delegate ()
+        {
+            LeanTween.scale(star[1], Vector3.one, 0.15f);
+        });
+
+    }
+    IEnumerator star3()
+    {
+        yield return new WaitForSeconds(1.2f);
+        star[2].GetComponent<Image>().sprite = Resources.Load("Star/star-level", typeof(Sprite)) as Sprite;
+        LeanTween.scale(star[2], new Vector3(1.5f, 1.5f, 1), 0.2f).setOnComplete(delegate ()
+        {
+            LeanTween.scale(star[2], Vector3.one, 0.15f);
+        });
+
+    }
+
+    void Update()
+    {
+       
+    }
+
+    void updateGraphicsButtonFacebook()
+    {
+        if (Facebook.Unity.FB.IsLoggedIn)
+        {
+            btnFacebook.SetActive(false);
+        }
+        else
+        {
+            btnFacebook.SetActive(true);
+        }
+    }
+
+}
