@@ -132,7 +132,7 @@ public class IAPManager : UnityEngine.MonoBehaviour, UnityEngine.Purchasing.ISto
                 GameConstan.AddGem(1000);
                 SoundManager.instance.Sound_BuyIAP();
                 break;
-            case "btnBuyStarterPack":
+            case "com.cook.cookinggamesmaypro.beginnerpack":
                 GameConstan.AddCoin(4000);
                 GameConstan.AddGem(25);
                 UnityEngine.PlayerPrefs.SetInt("is_buy_starter_pack", 1);
@@ -231,7 +231,8 @@ public class IAPManager : UnityEngine.MonoBehaviour, UnityEngine.Purchasing.ISto
             "com.cook.cookinggamesmaypro.10000coins",
             "com.cook.cookinggamesmaypro.kitchenpack",
             "com.cook.cookinggamesmaypro.restaurantpack",
-            "com.cook.cookinggamesmaypro.megachefpack"
+            "com.cook.cookinggamesmaypro.megachefpack",
+            "com.cook.cookinggamesmaypro.beginnerpack"
         };
         string purchasedId = args.purchasedProduct.definition.id;
         string matched = null;

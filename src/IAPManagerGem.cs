@@ -40,7 +40,7 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
         arrayPriceText[2].text = GameSetting.localPriceArray[2];
         arrayPriceText[3].text = GameSetting.localPriceArray[6];
         arrayPriceText[4].text = GameSetting.localPriceArray[7];
-        arrayPriceText[5].text = GameSetting.localPriceArray[7];
+        arrayPriceText[5].text = GameSetting.localPriceArray[8];
 
         if (m_StoreController == null)
         {
@@ -161,6 +161,12 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
             case "com.cook.cookinggamesmaypro.megachefpack":
                 GameConstan.AddCoin(200000);
                 GameConstan.AddGem(1000);
+                SoundManager.instance.Sound_BuyIAP();
+                break;
+            case "com.cook.cookinggamesmaypro.beginnerpack":
+                GameConstan.AddCoin(4000);
+                GameConstan.AddGem(25);
+                PlayerPrefs.SetInt("is_buy_starter_pack", 1);
                 SoundManager.instance.Sound_BuyIAP();
                 break;
         }
@@ -327,6 +333,11 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
         {
             Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
             addCoinGem("com.cook.cookinggamesmaypro.megachefpack");
+        }
+        else if (String.Equals(args.purchasedProduct.definition.id, "com.cook.cookinggamesmaypro.beginnerpack", StringComparison.Ordinal))
+        {
+            Debug.Log(string.Format("Success Purchase: Product: '{0}'", args.purchasedProduct.definition.id));
+            addCoinGem("com.cook.cookinggamesmaypro.beginnerpack");
         }
         // Or ... an unknown product has been purchased by this user.
         else

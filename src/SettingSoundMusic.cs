@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SettingSoundMusic : MonoBehaviour
+{
+    public static float volumSound = 1;
+}

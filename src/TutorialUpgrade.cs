@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace GS
+{
+    public class TutorialUpgrade : MonoBehaviour
+    {
+        public static bool isTutorial;
+    }
+}
