@@ -19,25 +19,13 @@ public static class Program
         Console.WriteLine("== Coin shop");
         Host.NewScene();
         IAPManager coinShop = Host.Shop<IAPManager>();
-        Show("before the store answers", coinShop.arrayCurrencyText, coinShop.arrayPriceText);
-        Host.Press("500Coins", coinShop.buyIAPs);
-        Player.Run(0.02f);
-        Show("store", coinShop.arrayCurrencyText, coinShop.arrayPriceText);
-        Host.Press("500Coins", coinShop.buyIAPs);
-        Player.Run(0.02f);
-        Console.WriteLine("coins: " + PlayerPrefs.GetInt("Coin"));
+        Shop(coinShop.arrayCurrencyText, coinShop.arrayPriceText, coinShop.buyIAPs, "500Coins", "Coin");
         coinShop.RestorePurchases();
 
         Console.WriteLine("== Gem shop");
         Host.NewScene();
         IAPManagerGem gemShop = Host.Shop<IAPManagerGem>();
-        Show("before the store answers", gemShop.arrayCurrencyText, gemShop.arrayPriceText);
-        Host.Press("30Gems", gemShop.buyIAPs);
-        Player.Run(0.02f);
-        Show("store", gemShop.arrayCurrencyText, gemShop.arrayPriceText);
-        Host.Press("30Gems", gemShop.buyIAPs);
-        Player.Run(0.02f);
-        Console.WriteLine("gems: " + PlayerPrefs.GetInt("Gem"));
+        Shop(gemShop.arrayCurrencyText, gemShop.arrayPriceText, gemShop.buyIAPs, "30Gems", "Gem");
         gemShop.RestorePurchases();
 
         Console.WriteLine("== Life shop");
@@ -78,6 +66,8 @@ public static class Program
         levelScreen.Closed();
         Player.Run(0.5f);
         Console.WriteLine("closed, showing: " + levelScreen.gameObject.activeSelf);
+        levelScreen.afterLoading();
+        Console.WriteLine("afterLoading, scene: " + SceneManager.GetActiveScene().buildIndex);
         Host.NewScene();
         GameSetting.Num_Levels = 31;
         levelScreen = Host.LevelScreen();
@@ -117,6 +107,21 @@ public static class Program
         order.gameObject.SetActive(false);
         order.gameObject.SetActive(true);
         Console.WriteLine("shown again, checkCus: " + order.checkCus);
+    }
+
+    /// <summary>
+    /// A pack pressed before the store has answered, the texts before and after it answers, then
+    /// the same pack pressed again, unpaid.
+    /// </summary>
+    private static void Shop(Text[] currencies, Text[] prices, Action<string> buy, string button, string pref)
+    {
+        Show("before the store answers", currencies, prices);
+        Host.Press(button, buy);
+        Player.Run(0.02f);
+        Show("store", currencies, prices);
+        Host.Press(button, buy);
+        Player.Run(0.02f);
+        Console.WriteLine(pref + ": " + PlayerPrefs.GetInt(pref));
     }
 
     private static void Show(string when, Text[] currencies, Text[] prices)

@@ -6,9 +6,7 @@ namespace Facebook.Unity
 {
     public enum HttpMethod
     {
-        GET,
-        POST,
-        DELETE
+        POST
     }
 
     public static class FB

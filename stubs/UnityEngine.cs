@@ -323,11 +323,6 @@ namespace UnityEngine
         {
             get { return new Vector3(1, 1, 1); }
         }
-
-        public override string ToString()
-        {
-            return "(" + x + ", " + y + ", " + z + ")";
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
@@ -365,14 +360,12 @@ namespace UnityEngine
     {
         OSXPlayer,
         IPhonePlayer,
-        Android,
         LinuxPlayer
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
