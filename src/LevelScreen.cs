@@ -54,7 +54,7 @@ public class LevelScreen : MonoBehaviour
         }
         else
         {
-            lockUpgrade.SetActive(false);
+            lockUpgrade.SetActive(true);
             buttonUpgrade.SetActive(false);
         }
 
