@@ -14,10 +14,6 @@ public class IAPManager : UnityEngine.MonoBehaviour, UnityEngine.Purchasing.ISto
     private string _Currency;
     public UnityEngine.UI.Text startPackPrice;
 
-    public IAPManager()
-    {
-    }
-
     public static IAPManager instance { get; set; }
 
     private void Awake()

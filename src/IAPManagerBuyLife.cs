@@ -15,10 +15,6 @@ public class IAPManagerBuyLife : UnityEngine.MonoBehaviour, UnityEngine.Purchasi
     public UnityEngine.GameObject buttonBuy;
     public UnityEngine.UI.Text startPackPrice;
 
-    public IAPManagerBuyLife()
-    {
-    }
-
     public static IAPManagerBuyLife instance { get; set; }
 
     private void Awake()
