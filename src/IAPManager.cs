@@ -57,8 +57,8 @@ public class IAPManager : UnityEngine.MonoBehaviour, UnityEngine.Purchasing.ISto
         builder.AddProduct("com.cook.cookinggamesmaypro.beginnerpack", UnityEngine.Purchasing.ProductType.NonConsumable);
         builder.AddProduct(kProductIDSubscription, UnityEngine.Purchasing.ProductType.Subscription, new UnityEngine.Purchasing.IDs
         {
-            { kProductNameAppleSubscription, "AppleAppStore" },
-            { kProductNameGooglePlaySubscription, "GooglePlay" }
+            { kProductNameAppleSubscription, UnityEngine.Purchasing.AppleAppStore.Name },
+            { kProductNameGooglePlaySubscription, UnityEngine.Purchasing.GooglePlay.Name }
         });
         UnityEngine.Purchasing.UnityPurchasing.Initialize(this, builder);
     }

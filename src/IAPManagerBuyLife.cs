@@ -58,8 +58,8 @@ public class IAPManagerBuyLife : UnityEngine.MonoBehaviour, UnityEngine.Purchasi
         builder.AddProduct("com.cook.cookinggamesmaypro.beginnerpack", UnityEngine.Purchasing.ProductType.NonConsumable);
         builder.AddProduct(kProductIDSubscription, UnityEngine.Purchasing.ProductType.Subscription, new UnityEngine.Purchasing.IDs
         {
-            { kProductNameAppleSubscription, "AppleAppStore" },
-            { kProductNameGooglePlaySubscription, "GooglePlay" }
+            { kProductNameAppleSubscription, UnityEngine.Purchasing.AppleAppStore.Name },
+            { kProductNameGooglePlaySubscription, UnityEngine.Purchasing.GooglePlay.Name }
         });
         UnityEngine.Purchasing.UnityPurchasing.Initialize(this, builder);
     }
