@@ -13,7 +13,7 @@ public class Immortal : MonoBehaviour
 
     void OnEnable()
     {
-        _audioMixed.SetFloat(sound, 0);
+        _audioMixed.SetFloat(sound, unmute);
         instance = this;
         DontDestroyOnLoad(gameObject);
     }
