@@ -27,9 +27,9 @@ public class RatingManager : MonoBehaviour
             TextRate.text = PlayerPrefs.GetString("rateText");
             // Needs a dictionary plist holding both reward keys as integer text, else the cast or
             // int.Parse throws.
-            var A = (Dictionary<string, object>)Plist.readPlistSource((PlayerPrefs.GetString("KEY_CONTENT_PLIST")));
-            NumberAddGem = int.Parse(A["numberGemReward"].ToString());
-            numberAddCoin = int.Parse(A["numberCoinReward"].ToString());
+            var content = (Dictionary<string, object>)Plist.readPlistSource(PlayerPrefs.GetString("KEY_CONTENT_PLIST"));
+            NumberAddGem = int.Parse(content["numberGemReward"].ToString());
+            numberAddCoin = int.Parse(content["numberCoinReward"].ToString());
         }
     }
     // Use this for initialization
