@@ -41,10 +41,6 @@ public class IAPManagerGem : MonoBehaviour, IStoreListener
         arrayPriceText[3].text = GameSetting.localPriceArray[6];
         arrayPriceText[4].text = GameSetting.localPriceArray[7];
         arrayPriceText[5].text = GameSetting.localPriceArray[8];
-
-        if (m_StoreController == null)
-        {
-        }
     }
 
     void OnEnable()

@@ -31,10 +31,6 @@ public class IAPManagerStarterPack : MonoBehaviour, IStoreListener
         {
             startPackPrice.text = GameSetting.IAP_Currency + " " + GameSetting.localPriceArray[9];
         }
-
-        if (m_StoreController == null)
-        {
-        }
     }
 
     void OnEnable()
